@@ -56,7 +56,7 @@ namespace Dog
         //读取数据的长度
         private static UInt16 ReadDatLength = 16;
         //数据的Buff
-        private static byte[] ReadDatBuff = new byte[16];
+        private static byte[] ReadDatBuff = new byte[ReadDatLength];
 
         //试验环境加密狗比对方法
         public static Boolean CheckDog(string Dogtype)
@@ -192,7 +192,7 @@ namespace Dog
 
             for (int j = 0; j < i; j++)
             {
-                ReadDatOffset += 16;
+                ReadDatOffset += ReadDatLength;
                 ElepResult = ElepReadMemory(ElepDeviceHandle, ReadDatOffset, ReadDatBuff, ReadDatLength);
                 if (ElepResult == ELEP_SUCCESS)
                 {
