@@ -169,12 +169,12 @@ namespace Dog
             //读取数据
             ReadDatOffset = 1152;
             ElepResult = ElepReadMemory(ElepDeviceHandle, ReadDatOffset, ReadDatBuff, ReadDatLength);
-            int i = 0;
+            int InfoCount = 0;
             if (ElepResult == ELEP_SUCCESS)
             {
                 try
                 {
-                    i = int.Parse(Encoding.Default.GetString(ReadDatBuff));
+                    InfoCount = int.Parse(Encoding.Default.GetString(ReadDatBuff));
                 }
                 catch
                 {
@@ -190,7 +190,7 @@ namespace Dog
                 return "软件狗有错，请检查！";
             }
 
-            for (int j = 0; j < i; j++)
+            for (int j = 0; j < InfoCount; j++)
             {
                 ReadDatOffset += ReadDatLength;
                 ElepResult = ElepReadMemory(ElepDeviceHandle, ReadDatOffset, ReadDatBuff, ReadDatLength);
