@@ -1,5 +1,4 @@
 using System.IO;
-using Dog;
 using Xunit;
 
 namespace Dog.Tests
